@@ -1,0 +1,20 @@
+using System;
+namespace GaldaBex.Toast
+{
+    /// <summary>
+    /// Fields are public and mutable, and copies of this struct do not share changes.
+    /// </summary>
+    internal struct ToastData
+    {
+        public string ID;
+        public string Title;
+        public string Message;
+        public string LogoPath;
+        public string LaunchActionID;
+        public Uri LaunchActionURL;
+        public string ActionButtonID;
+        public string ActionButtonText;
+        public Uri ActionButtonURL;
+        public string DismissText;
+    }
+}
