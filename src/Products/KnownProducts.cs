@@ -16,7 +16,9 @@ namespace GaldaBex.Products
             Obnenex3ProductInfo.Get("Zenvalio"),
             Obnenex3ProductInfo.Get("Dalravia"),
             Obnenex3ProductInfo.Get("Evritra"),
+            ObnenexForHeadsetProductInfo.Get(),
             AWSoundCenterProductInfo.Get(),
+            AWHeadsetProductInfo.Get(),
             SonicStudio3ProductInfo.Get(),
         };
     }

@@ -6,13 +6,13 @@ using Windows.Data.Json;
 
 namespace GaldaBex.Utils
 {
-    class JSONUtils
+    static class JSONUtils
     {
         /// <summary>
         /// Returns null both when the key is absent and when its value is not a JSON string, such
         /// as a number or null.
         /// </summary>
-        public static string GetStringFromJson(JsonObject jo, string name)
+        public static string GetStringFromJson(this JsonObject jo, string name)
         {
             if (!jo.TryGetValue(name, out var value))
             {
@@ -27,7 +27,7 @@ namespace GaldaBex.Utils
             return value.GetString();
         }
 
-        public static Guid? GetGuidFromJson(JsonObject jo, string name)
+        public static Guid? GetGuidFromJson(this JsonObject jo, string name)
         {
             // A missing value is replaced with "" so TryParse simply fails and null is returned.
             if (!Guid.TryParse(GetStringFromJson(jo, name) ?? "", out var result))
@@ -40,7 +40,7 @@ namespace GaldaBex.Utils
             }
         }
 
-        public static Uri GetUriFromJson(JsonObject jo, string name)
+        public static Uri GetUriFromJson(this JsonObject jo, string name)
         {
             var str = GetStringFromJson(jo, name);
 
@@ -61,7 +61,7 @@ namespace GaldaBex.Utils
             }
         }
 
-        public static DateTime? GetDateTimeFromJson(JsonObject jo, string name)
+        public static DateTime? GetDateTimeFromJson(this JsonObject jo, string name)
         {
             // Parsing uses the current culture, so the same text can give a different date on
             // another machine.
@@ -75,7 +75,7 @@ namespace GaldaBex.Utils
             }
         }
 
-        public static CultureInfo GetCultureInfoFromJson(JsonObject jo, string name)
+        public static CultureInfo GetCultureInfoFromJson(this JsonObject jo, string name)
         {
             // A missing key falls back to the empty name, which yields the invariant culture
             // rather than null.
@@ -92,7 +92,7 @@ namespace GaldaBex.Utils
             }
         }
 
-        public static IEnumerable<string> GetStringArrayFromJson(JsonObject jo, string name)
+        public static IEnumerable<string> GetStringArrayFromJson(this JsonObject jo, string name)
         {
             if (!jo.TryGetValue(name, out var value) || value.ValueType != JsonValueType.Array)
             {

@@ -55,8 +55,13 @@ namespace GaldaBex.Utils
 
         private static string GetShortcutPath(string shortcutName)
         {
-            // Start menu Programs folder of the current user.
+            // Start menu Programs folder of the current user; a per-user folder where there is no
+            // Start menu.
             string path = Environment.GetFolderPath(Environment.SpecialFolder.Programs);
+            if (path == "")
+            {
+                path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Programs");
+            }
             return Path.Combine(path, shortcutName + ".lnk");
         }
 

@@ -1,0 +1,8 @@
+namespace GaldaBex.Products
+{
+    class VendorSettings
+    {
+        internal bool EulaAlreadyAccepted { get; set; }
+        internal bool RunAtStartup { get; set; }
+    }
+}

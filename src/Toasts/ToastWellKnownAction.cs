@@ -1,0 +1,10 @@
+namespace GaldaBex.Toasts
+{
+    /// <summary>
+    /// Actions that every toast has, whatever it shows.
+    /// </summary>
+    enum ToastWellKnownAction
+    {
+        Dismiss
+    }
+}
