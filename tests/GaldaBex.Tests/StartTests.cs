@@ -1,5 +1,7 @@
+using System;
 using System.Diagnostics;
 using System.Linq;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace GaldaBex.Tests
@@ -28,10 +30,16 @@ namespace GaldaBex.Tests
             {
                 try
                 {
-                    string line;
-                    while ((line = companion.StandardOutput.ReadLine()) != null && !line.StartsWith("toast:"))
+                    var firstToast = Task.Run(() =>
                     {
-                    }
+                        string line;
+                        while ((line = companion.StandardOutput.ReadLine()) != null && !line.StartsWith("toast:"))
+                        {
+                        }
+                        return line;
+                    });
+                    Assert.True(firstToast.Wait(TimeSpan.FromSeconds(60)), "no toast");
+                    string line = firstToast.Result;
                     Assert.Contains("launch=\"eula_update|open_eula_page|https://eula.example/awsc|awsc|eula_update\"", line);
                     Assert.False(companion.HasExited);
                 }
