@@ -7,8 +7,9 @@ using Windows.Data.Json;
 namespace GaldaBex.Boundaries
 {
     /// <summary>
-    /// The program's HTTP boundary. Its callers run on timer threads, where an exception ends the
-    /// process, so a failed request never throws.
+    /// The program's HTTP boundary. An error status, no connection or a timeout doesn't throw;
+    /// other failures, such as a body cut off, reach the callers' timer callbacks, which give up
+    /// that poll.
     /// </summary>
     internal class HttpClient
     {

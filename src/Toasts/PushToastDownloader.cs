@@ -3,6 +3,7 @@ namespace GaldaBex.Toasts
     using GaldaBex.Boundaries;
     using GaldaBex.Utils;
     using System;
+    using System.Collections.Concurrent;
     using System.Collections.Generic;
     using System.Globalization;
     using System.IO;
@@ -16,6 +17,7 @@ namespace GaldaBex.Toasts
     internal class PushToastDownloader
     {
         private HttpClient _httpUtils;
+        private readonly ConcurrentDictionary<Uri, string> _imagePaths = new ConcurrentDictionary<Uri, string>();
 
         public PushToastDownloader(HttpClient httpUtils)
         {
@@ -113,8 +115,9 @@ namespace GaldaBex.Toasts
             {
                 return null;
             }
-            // The image goes to a new temp file; its path is what the toast gets.
-            string localPath = Path.GetTempFileName();
+            // The image goes to a temp file, the same one for its URL on every poll, so polls
+            // leave no new files behind; its path is what the toast gets.
+            string localPath = _imagePaths.GetOrAdd(imageUri, uri => Path.GetTempFileName());
             await _httpUtils.DownloadFileAsync(imageUri, localPath).ConfigureAwait(false);
             return localPath;
         }

@@ -55,15 +55,22 @@ namespace GaldaBex.Toasts
 
         private void OnSchedulerTimer(object state) 
         {
-            // Blocks the timer thread until the download finishes; an exception thrown here is not
-            // caught in this method.
-            var list = _downloader.GetToastDataAsync().Result;
-            foreach (var pushToast in FilterToastsByVendor(list))
+            // Blocks the timer thread until the download finishes. An exception that escapes a
+            // timer callback ends the process, so a failed poll is given up and the next tick
+            // tries again.
+            try
             {
-                if (IsTimely(pushToast))
+                var list = _downloader.GetToastDataAsync().Result;
+                foreach (var pushToast in FilterToastsByVendor(list))
                 {
-                    ShowPushToast(pushToast);
+                    if (IsTimely(pushToast))
+                    {
+                        ShowPushToast(pushToast);
+                    }
                 }
+            }
+            catch (Exception)
+            {
             }
         }
 

@@ -27,8 +27,12 @@ namespace GaldaBex.Toasts
 
         public override void OnActivated(string invokedArgs, NotificationUserInput userInput, string appUserModelId)
         {
-            // Parse returns null on malformed input, and ActionID is read below without a check.
+            // Parse returns null on malformed input, which carries no action to track or open.
             ToastActionArgs argsData = ToastActionArgs.Parse(invokedArgs);
+            if (argsData == null)
+            {
+                return;
+            }
             Analytics analytics = Program.IoC.Resolve<Analytics>();
             // Dismiss is matched by name without regard to case and only tracked; it opens
             // nothing.

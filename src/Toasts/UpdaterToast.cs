@@ -58,15 +58,23 @@ namespace GaldaBex.Toasts
         /// </summary>
         private void OnSchedulerTimer(object state)
         {
-            var availableUpdates = GetAvailableUpdates();
-            foreach (var update in availableUpdates)
+            // An exception that escapes a timer callback ends the process, so a failed poll is
+            // given up and the next tick tries again.
+            try
             {
-                if (ShowToast(_appCtx, update))
+                var availableUpdates = GetAvailableUpdates();
+                foreach (var update in availableUpdates)
                 {
-                    // An update already in the history is refused by the scheduler, so the loop
-                    // moves on to the next product.
-                    break;  // Shows only one toast
+                    if (ShowToast(_appCtx, update))
+                    {
+                        // An update already in the history is refused by the scheduler, so the loop
+                        // moves on to the next product.
+                        break;  // Shows only one toast
+                    }
                 }
+            }
+            catch (Exception)
+            {
             }
         }
 

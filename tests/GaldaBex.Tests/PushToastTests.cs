@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Xunit;
 using AppContext = GaldaBex.Toasts.AppContext;
@@ -53,6 +54,21 @@ namespace GaldaBex.Tests
             Assert.Equal(("11111111111111111111111111111111", "Body", "Open", "https://news.example/a"),
                          (first.ID, first.Message, first.ActionButtonText, first.ActionButtonURL.AbsoluteUri));
             Assert.Equal(Image, File.ReadAllBytes(first.ImagePath));
+        }
+
+        [Fact]
+        public void Provider_GivesUpAPollWhoseFeedDownloadFails()
+        {
+            var awsc = new AppContext("awsc");
+            ToastScheduler scheduler = NewScheduler(awsc);
+            using (TestServer server = ServeFeed(Entry("11111111-1111-1111-1111-111111111111", "\"A\"", "Torritix", -1, 1)))
+            {
+                server.CutOff = true;
+                var provider = new PushToastProvider(awsc, new PushToastDownloader(new HttpClient()), scheduler);
+                // One poll, on this thread, as the timer would run it.
+                typeof(PushToastProvider).GetMethod("OnSchedulerTimer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(provider, new object[] { null });
+            }
+            Assert.Empty(Queued(scheduler));
         }
 
         [Fact]

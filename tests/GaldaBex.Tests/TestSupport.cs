@@ -63,13 +63,15 @@ namespace GaldaBex.Tests
     }
 
     /// <summary>
-    /// Serves files from memory on 127.0.0.1 and records the paths and queries asked for.
+    /// Serves files from memory on 127.0.0.1 and records the paths and queries asked for. With
+    /// CutOff, each body is cut off one byte short, as a dropped connection leaves it.
     /// </summary>
     sealed class TestServer : IDisposable
     {
         private readonly HttpListener _listener = new HttpListener();
         public readonly string Url = $"http://127.0.0.1:{AppTest.FreePort()}/";
         public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
+        public bool CutOff;
 
         public TestServer(Dictionary<string, byte[]> files)
         {
@@ -83,11 +85,17 @@ namespace GaldaBex.Tests
                     Requests.Enqueue(context.Request.Url.PathAndQuery);
                     if (files.TryGetValue(context.Request.Url.AbsolutePath, out byte[] body))
                     {
-                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.ContentLength64 = body.Length;
+                        context.Response.OutputStream.Write(body, 0, body.Length - (CutOff ? 1 : 0));
                     }
                     else
                     {
                         context.Response.StatusCode = 404;
+                    }
+                    if (CutOff)
+                    {
+                        context.Response.Abort();
+                        continue;
                     }
                     context.Response.Close();
                 }

@@ -95,6 +95,9 @@ namespace GaldaBex.Tests
 
             using (var output = new ConsoleOutput())
             {
+                // Arguments that don't parse carry nothing to track or open.
+                new ToastNotificationActivator().OnActivated("", null, "aumid");
+                new ToastNotificationActivator().OnActivated("eula_update|dismiss", null, "aumid");
                 new ToastNotificationActivator().OnActivated("eula_update|dismiss||awsc|eula_update", null, "aumid");
                 new ToastNotificationActivator().OnActivated("eula_update|open_eula_page|https://eula.example/awsc|awsc|eula_update", null, "aumid");
                 WaitFor(() => File.Exists(opened) && File.ReadAllText(opened) != "");

@@ -65,6 +65,15 @@ namespace GaldaBex.Tests
             Assert.Equal(expectedId == null ? new string[0] : new[] { expectedId }, Array.ConvertAll(Queued(_scheduler), t => t.ID));
         }
 
+        [Fact]
+        public void UpdaterToast_GivesUpAPollWhoseDownloadFails()
+        {
+            Install("1.0.0.0", "4.0.0.0");
+            _server.CutOff = true;
+            typeof(UpdaterToast).GetMethod("OnSchedulerTimer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_updaterToast, new object[] { null });
+            Assert.Empty(Queued(_scheduler));
+        }
+
         public override void Dispose()
         {
             _updaterToast.Dispose();
