@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using Xunit;
 using AppContext = GaldaBex.Toasts.AppContext;
@@ -64,9 +63,7 @@ namespace GaldaBex.Tests
             using (TestServer server = ServeFeed(Entry("11111111-1111-1111-1111-111111111111", "\"A\"", "Torritix", -1, 1)))
             {
                 server.CutOff = true;
-                var provider = new PushToastProvider(awsc, new PushToastDownloader(new HttpClient()), scheduler);
-                // One poll, on this thread, as the timer would run it.
-                typeof(PushToastProvider).GetMethod("OnSchedulerTimer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(provider, new object[] { null });
+                Poll(new PushToastProvider(awsc, new PushToastDownloader(new HttpClient()), scheduler));
             }
             Assert.Empty(Queued(scheduler));
         }

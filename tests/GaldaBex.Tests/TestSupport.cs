@@ -44,6 +44,12 @@ namespace GaldaBex.Tests
         internal static ToastData[] Queued(ToastScheduler scheduler) =>
             ((ConcurrentQueue<ToastData>)typeof(ToastScheduler).GetField("_toastQueue", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scheduler)).ToArray();
 
+        /// <summary>
+        /// One poll of a push toast provider or an update toast, on this thread, as its timer runs it.
+        /// </summary>
+        internal static void Poll(object poller) =>
+            poller.GetType().GetMethod("OnSchedulerTimer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(poller, new object[] { null });
+
         internal static void WaitFor(Func<bool> condition, int seconds = 20)
         {
             for (DateTime end = DateTime.Now.AddSeconds(seconds); !condition(); Thread.Sleep(100))
@@ -95,9 +101,11 @@ namespace GaldaBex.Tests
                     if (CutOff)
                     {
                         context.Response.Abort();
-                        continue;
                     }
-                    context.Response.Close();
+                    else
+                    {
+                        context.Response.Close();
+                    }
                 }
             });
         }

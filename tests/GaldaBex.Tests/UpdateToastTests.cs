@@ -2,7 +2,6 @@ using GaldaBex.Boundaries;
 using GaldaBex.Toasts;
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Text;
 using Xunit;
 using AppContext = GaldaBex.Toasts.AppContext;
@@ -60,8 +59,7 @@ namespace GaldaBex.Tests
         public void UpdaterToast_ShowsAnUpdateOnlyForAnInstalledDriverAndSomethingNewer(string appVersion, string driverVersion, string expectedId)
         {
             Install(appVersion, driverVersion);
-            // One poll, on this thread.
-            typeof(UpdaterToast).GetMethod("OnSchedulerTimer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_updaterToast, new object[] { null });
+            Poll(_updaterToast);
             Assert.Equal(expectedId == null ? new string[0] : new[] { expectedId }, Array.ConvertAll(Queued(_scheduler), t => t.ID));
         }
 
@@ -70,7 +68,7 @@ namespace GaldaBex.Tests
         {
             Install("1.0.0.0", "4.0.0.0");
             _server.CutOff = true;
-            typeof(UpdaterToast).GetMethod("OnSchedulerTimer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_updaterToast, new object[] { null });
+            Poll(_updaterToast);
             Assert.Empty(Queued(_scheduler));
         }
 
