@@ -52,7 +52,7 @@ namespace GaldaBex.Toasts
                 {
                     using (Process process = ProcessUtils.StartMyExe(argsData.URL.LocalPath))
                     {
-                        WindowUtils.BrintToForeground(process.MainWindowHandle);
+                        WindowUtils.BringToForeground(process.MainWindowHandle);
                     }
                 }
                 else

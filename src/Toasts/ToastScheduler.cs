@@ -33,10 +33,10 @@ namespace GaldaBex.Toasts
         /// </summary>
         private string _historyFileMutexName = @"{78D6B18F-53E1-4326-A495-D489FF2F3E1E}";
 
-        public ToastScheduler(AppContext appCtx, ToastNotificationCreator notifCrator)
+        public ToastScheduler(AppContext appCtx, ToastNotificationCreator notifCreator)
         {
             _appCtx = appCtx;
-            _notifCreator = notifCrator;
+            _notifCreator = notifCreator;
             _toastQueue = new ConcurrentQueue<ToastData>();
             // One toast at most per minute, after a 5 second start delay.
             _period = new TimeSpan(0, 1, 0);

@@ -43,7 +43,7 @@ namespace GaldaBex.Utils
                 {
                     // Covers all processes with that name, including the caller; a zero handle is
                     // passed through as it stands.
-                    WindowUtils.BrintToForeground(p.MainWindowHandle);
+                    WindowUtils.BringToForeground(p.MainWindowHandle);
                     p.Dispose();
                 }
             }

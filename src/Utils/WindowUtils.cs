@@ -35,7 +35,7 @@ namespace GaldaBex.Utils
             }
         }
 
-        public static void BrintToForeground(IntPtr handle)
+        public static void BringToForeground(IntPtr handle)
         {
             // A minimized window has to be restored first, or SetForegroundWindow leaves it
             // minimized.
