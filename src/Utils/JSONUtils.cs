@@ -83,8 +83,7 @@ namespace GaldaBex.Utils
 
             try
             {
-                var result = new CultureInfo(languageName);
-                return result;
+                return new CultureInfo(languageName);
             }
             catch (CultureNotFoundException)
             {
