@@ -16,12 +16,12 @@ namespace GaldaBex.Toasts
     /// </summary>
     internal class PushToastDownloader
     {
-        private HttpClient _httpUtils;
+        private HttpClient _httpClient;
         private readonly ConcurrentDictionary<Uri, string> _imagePaths = new ConcurrentDictionary<Uri, string>();
 
-        public PushToastDownloader(HttpClient httpUtils)
+        public PushToastDownloader(HttpClient httpClient)
         {
-            _httpUtils = httpUtils;
+            _httpClient = httpClient;
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace GaldaBex.Toasts
             {
                 Query = "locale=en-US"
             };
-            return (await _httpUtils.GetJsonArray(new Uri(builder.ToString())).ConfigureAwait(false))
+            return (await _httpClient.GetJsonArray(new Uri(builder.ToString())).ConfigureAwait(false))
                 .Where(jv => jv.ValueType == JsonValueType.Object)
                 .Select(jv => jv.GetObject())
                 .Select(jo => ToastDataFromJson(jo))
@@ -118,7 +118,7 @@ namespace GaldaBex.Toasts
             // The image goes to a temp file, the same one for its URL on every poll, so polls
             // leave no new files behind; its path is what the toast gets.
             string localPath = _imagePaths.GetOrAdd(imageUri, uri => Path.GetTempFileName());
-            await _httpUtils.DownloadFileAsync(imageUri, localPath).ConfigureAwait(false);
+            await _httpClient.DownloadFileAsync(imageUri, localPath).ConfigureAwait(false);
             return localPath;
         }
 
