@@ -87,12 +87,12 @@ namespace GaldaBex.Toasts
         {
             Version currentAppVersion = _pkgInfo.GetPackageVersion(p.App.PackageName);
             Version updatedAppVersion = VersionEx.ConvertStringToVersion(_appUpdater.GetUpdateVersion(p.ProductId));
-            var hasAppUpdate = new
+            var appUpdate = new
             {
                 HasUpdate = currentAppVersion > new Version() && currentAppVersion < updatedAppVersion,
                 UpdateVersion = updatedAppVersion
             };
-            var hasDriverUpdate = p.Drivers.Select(d =>
+            var driverUpdate = p.Drivers.Select(d =>
             {
                 Version currentDriverVersion = VersionInfo.GetDriverVersion(d.CatFileName);
                 Version updatedDriverVersion = VersionEx.ConvertStringToVersion(_driverUpdater.GetUpdateVersion(d.CatFileName));
@@ -104,15 +104,15 @@ namespace GaldaBex.Toasts
                 };
             }).Where(up => up.IsInstalled).FirstOrDefault();
             // A product with no installed driver gets no toast, even if its app has an update.
-            if (hasDriverUpdate == null || (!hasAppUpdate.HasUpdate && !hasDriverUpdate.HasUpdate))
+            if (driverUpdate == null || (!appUpdate.HasUpdate && !driverUpdate.HasUpdate))
             {
                 return null;
             }
             return new UpdateDetails
             {
                 Product = p,
-                UpdatedAppVersion = hasAppUpdate.UpdateVersion,
-                UpdatedDriverVersion = hasDriverUpdate.UpdateVersion
+                UpdatedAppVersion = appUpdate.UpdateVersion,
+                UpdatedDriverVersion = driverUpdate.UpdateVersion
             };
         }
 
@@ -127,11 +127,11 @@ namespace GaldaBex.Toasts
             string buttonName = "show_updates";
             // Escapes the spaces in the arguments, so "/app X /dialog" becomes
             // "/app%20X%20/dialog".
-            string htmlEncodedParams = Uri.EscapeUriString(
+            string escapedParams = Uri.EscapeUriString(
                                            $"/app {appCtx.CompanionId} " +
                                            $"/dialog " +
                                            $"/product {update.Product.ProductId}");
-            Uri buttonUrl = new Uri($"nhnotif:{htmlEncodedParams}");
+            Uri buttonUrl = new Uri($"nhnotif:{escapedParams}");
             return new ToastData
             {
                 ID = $"update_available_{update.Product.ProductId}_App{update.UpdatedAppVersion}_Drv{update.UpdatedDriverVersion}",
